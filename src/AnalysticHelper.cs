@@ -47,11 +47,11 @@ public class AnalysticHelper {
 	}
 
 	/// <summary>
-	/// NONE logs the skippable event with no parameters; every other type logs the non-skippable
+	/// SKIPABLE logs the skippable event with no parameters; every other type logs the non-skippable
 	/// event with its Type.
 	/// </summary>
 	public static void VideoAttempt (VIDEOREWARD type){
-		if (type != VIDEOREWARD.NONE) {
+		if (type != VIDEOREWARD.SKIPABLE) {
 			string eventType = FIRE_EVENT.VideoNoneSkipable_Attempt.ToString ();
 		
 			Dictionary<string,object> parameters = new Dictionary<string, object> ();
@@ -63,7 +63,7 @@ public class AnalysticHelper {
 	}
 
 	public static void VideoPlay (VIDEOREWARD type){
-		if (type != VIDEOREWARD.NONE) {
+		if (type != VIDEOREWARD.SKIPABLE) {
 			string eventType = FIRE_EVENT.VideoNoneSkipable_Play.ToString ();
 
 			Dictionary<string,object> parameters = new Dictionary<string, object>();
@@ -75,7 +75,7 @@ public class AnalysticHelper {
 	}
 
 	public static void VideoFinish (VIDEOREWARD type){
-		if (type != VIDEOREWARD.NONE) {
+		if (type != VIDEOREWARD.SKIPABLE) {
 			string eventType = FIRE_EVENT.VideoNoneSkipable_Finish.ToString ();
 
 			Dictionary<string,object> parameters = new Dictionary<string, object>();

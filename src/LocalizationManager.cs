@@ -106,6 +106,7 @@ public class LocalizationManager : MonoBehaviour
                 if (grid[langKeyID, i] != string.Empty)
                     localizedText.Add(grid[langKeyID, i], grid[langValueID, i].Replace("\\n", "\n"));
             }
+            isReady = true;
             // Subscribed texts refresh on every successful rebuild.
             if (OnLanguageChange != null) OnLanguageChange();
             return true;

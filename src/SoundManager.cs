@@ -80,12 +80,9 @@ public class SoundManager : MonoBehaviour
     {
         PlaySingleSound(coins);
     }
-    /// <summary>
-    /// Does nothing, so impact sounds are never played.
-    /// </summary>
     public void PlayImpact()
     {
-
+        PlaySingleSound(impact);
     }
 
     public void PlayImpactExtend()

@@ -339,6 +339,9 @@ public class Spawner : MonoBehaviour, GameSubscriber {
 	}
 
 	public void onGame(){
+		if (Ball.b.transform.position.y <= -1) {
+			GameController.controller.GameStop ();
+		}
 		// Fires once inside the last second of the clip; onTransition blocks repeats until the
 		// fade completes.
 		if (onTransition == false && (int)(music.clip.length - music.time) == 0) {

@@ -184,6 +184,11 @@ public class ThemeList : MonoBehaviour
         realDistance = Mathf.Abs(bttn[1].transform.position.x - bttn[0].transform.position.x);
         instance = this;
     }
+    void OnEnable()
+    {
+        allowScroll = true;
+        scrollRect.enabled = true;
+    }
     // Use this for initialization
     void Start()
     {
@@ -346,8 +351,8 @@ public class ThemeList : MonoBehaviour
             }
             else if (bttn[minButtonNum].status != THEME_STATUS.LOCKED)
             {
-                // Tapping the centred non-locked card freezes the carousel; nothing shown turns
-                // scrolling back on.
+                // Tapping the centred non-locked card freezes the carousel until the list is shown
+                // again.
                 allowScroll = false;
                 scrollRect.enabled = false;
             }
