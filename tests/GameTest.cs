@@ -91,6 +91,7 @@ public abstract class GameTest : IDisposable
         var next = Host.NextPlatforms(1)[0];
         Input.Drag(540 + (land ? next.x : next.x + 3) * Screen.width / RemoteVariables.FingerSpeed);
         Until(() => GameController.controller.score != score || !GameController.controller.game, 3);
+        Engine.Frame();
     }
 
     public void Dispose()
