@@ -110,13 +110,13 @@ public static class Host
             {
                 var ball = Ball.b.transform.position;
                 s.Append("ball " + ball + ", drag to x = " + UnityEngine.Screen.width / 2 + " + " + (UnityEngine.Screen.width / RemoteVariables.FingerSpeed).ToString("F0") + " px per unit from where you touched\n");
-                foreach (var p in NextPlatforms(3)) s.Append("  platform " + p + "\n");
+                foreach (var p in NextPlatforms(3)) s.Append("  platform " + p.position + "\n");
             }
         }
         return s.ToString();
     }
 
-    public static Vector3[] NextPlatforms(int count) =>
+    public static Transform[] NextPlatforms(int count) =>
         Engine.Objects.Where(o => o.activeInHierarchy && o.CompareTag("Block") && o.transform.position.z > Ball.b.transform.position.z + 0.5f)
-            .Select(o => o.transform.position).OrderBy(p => p.z).Take(count).ToArray();
+            .Select(o => o.transform).OrderBy(t => t.position.z).Take(count).ToArray();
 }

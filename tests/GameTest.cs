@@ -84,13 +84,16 @@ public abstract class GameTest : IDisposable
         Assert.True(GameController.controller.game);
     }
 
-    // Steers onto the next platform (or beside it) and runs until the ball lands or the run ends.
-    protected static void Hop(bool land = true)
+    // Follows the next platform (steering beside its middle by offset) until the ball lands or the run ends.
+    protected static void Hop(float offset = 0)
     {
         int score = GameController.controller.score;
         var next = Host.NextPlatforms(1)[0];
-        Input.Drag(540 + (land ? next.x : next.x + 3) * Screen.width / RemoteVariables.FingerSpeed);
-        Until(() => GameController.controller.score != score || !GameController.controller.game, 3);
+        Until(() =>
+        {
+            Input.Drag(540 + (next.position.x + offset) * Screen.width / RemoteVariables.FingerSpeed);
+            return GameController.controller.score != score || !GameController.controller.game;
+        }, 3);
         Engine.Frame();
     }
 

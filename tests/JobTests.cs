@@ -71,7 +71,7 @@ public class JobTests : GameTest
         for (int i = 0; i < 25; i++) Hop();
         Assert.Equal(25, GameController.controller.score);
         Assert.Equal("25", TextAt("Canvas/TopBar/Score/White").text);
-        Hop(false);
+        Hop(3);
         Assert.False(GameController.controller.game);
         Assert.Equal(25, CoreData.GetBestScore());
         // 25 of the song's 40 beats: at least 0.6 of them earns two stars.
@@ -87,7 +87,7 @@ public class JobTests : GameTest
         PlayFirstSong();
         Tap();
         for (int i = 0; i < 5; i++) Hop();
-        Hop(false);
+        Hop(3);
         Assert.True(UIController.ui.continueui.activeSelf);
         Do("wait 2");
         Assert.Equal("3", TextAt("Canvas/Continue/CountDown").text);
@@ -99,7 +99,7 @@ public class JobTests : GameTest
         Tap();
         Hop();
         Assert.Equal(6, GameController.controller.score);
-        Hop(false);
+        Hop(3);
         Assert.False(UIController.ui.continueui.activeSelf);
         Assert.True(UIController.ui.gameover.activeSelf);
     }
@@ -112,7 +112,7 @@ public class JobTests : GameTest
         PlayFirstSong();
         Tap();
         for (int i = 0; i < 13; i++) Hop();
-        Hop(false);
+        Hop(3);
         Do("click Canvas/Continue/Cancel");
         Assert.Equal("13", TextAt("Canvas/GameOver/Score").text);
         Assert.Equal("30", TextAt("Canvas/GameOver/Best").text);
@@ -129,7 +129,7 @@ public class JobTests : GameTest
         Assert.Equal(0, GameController.controller.score);
         Tap();
         Hop();
-        Hop(false);
+        Hop(3);
         Do("click Canvas/Continue/Cancel", "click Canvas/GameOver/Home");
         Until(() => Engine.scene == "Home");
     }
@@ -283,7 +283,7 @@ public class JobTests : GameTest
         Assert.Null(Host.Find("Canvas/Shop"));
         PlayFirstSong();
         Tap();
-        Hop(false);
+        Hop(3);
         Do("back");
         Assert.True(UIController.ui.gameover.activeSelf);
         Do("back", "back");
