@@ -281,12 +281,14 @@ public class JobTests : GameTest
         Assert.Null(Host.Find("Canvas/BallList"));
         Do("back", "wait 0.2");
         Assert.Null(Host.Find("Canvas/Shop"));
-        PlayFirstSong();
+        Do("click Canvas/Menu/Songs", "click " + Rows + "Opened(Clone)", "back");
+        Assert.NotNull(Host.Find("Canvas/SongList"));
+        Until(() => Engine.scene == "Theme0" && !SceneFader.instance.isAnimated);
         Tap();
         Hop(3);
         Do("back");
         Assert.True(UIController.ui.gameover.activeSelf);
-        Do("back", "back");
+        Do("back");
         Until(() => Engine.scene == "Home" && !SceneFader.instance.isAnimated);
         Assert.False(Engine.quit);
         Do("back");

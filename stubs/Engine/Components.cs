@@ -20,9 +20,7 @@ namespace UnityEngine
 
     public abstract class Collider : Component
     {
-        public bool isTrigger = true;
         public bool enabled = true;
-        public Vector3 center;
         public Rigidbody attachedRigidbody
         {
             get
@@ -36,7 +34,7 @@ namespace UnityEngine
     public class BoxCollider : Collider
     {
         public Vector3 size = Vector3.one;
-        internal override Bounds Bounds() => new Bounds(transform.position + center, Vector3.Scale(size, transform.lossyScale));
+        internal override Bounds Bounds() => new Bounds(transform.position, Vector3.Scale(size, transform.lossyScale));
     }
     public class SphereCollider : Collider
     {
@@ -44,7 +42,7 @@ namespace UnityEngine
         internal override Bounds Bounds()
         {
             var s = transform.lossyScale;
-            return new Bounds(transform.position + center, Vector3.one * (2 * radius * Math.Max(s.x, Math.Max(s.y, s.z))));
+            return new Bounds(transform.position, Vector3.one * (2 * radius * Math.Max(s.x, Math.Max(s.y, s.z))));
         }
     }
 
@@ -64,7 +62,6 @@ namespace UnityEngine
     public class Renderer : Component
     {
         Material shared, own;
-        public bool enabled = true;
         public Material sharedMaterial { get => shared; set { shared = value; own = null; } }
         // As in the engine, reading material gives this renderer its own copy of the shared one.
         public Material material
@@ -88,8 +85,7 @@ namespace UnityEngine
     }
     public class Animation : Behaviour
     {
-        public int plays;
-        public void Play() => plays++;
+        public void Play() { }
     }
 
     public class ParticleSystem : Component
@@ -161,7 +157,6 @@ namespace UnityEngine.Events
         readonly List<(Object target, string method, object arg)> persistent = new List<(Object, string, object)>();
 
         public void AddListener(UnityAction call) => listeners.Add(call);
-        public void RemoveAllListeners() => listeners.Clear();
         public void AddPersistentListener(Object target, string method, object arg = null) => persistent.Add((target, method, arg));
 
         public void Invoke()
@@ -192,7 +187,6 @@ namespace UnityEngine.UI
     {
         float alpha = 1;
         public void SetAlpha(float a) => alpha = a;
-        public float GetAlpha() => alpha;
     }
 
     public class Graphic : Behaviour

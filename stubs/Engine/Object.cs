@@ -43,7 +43,6 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         internal bool keep;
         public string tag = "Untagged";
-        public int layer;
         public bool activeSelf { get; private set; } = true;
         public Transform transform { get; }
         public GameObject gameObject => this;
@@ -68,9 +67,6 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() => (T)(object)components.FirstOrDefault(c => c is T && !c.destroyed);
-        public Component GetComponent(Type t) => components.FirstOrDefault(c => t.IsInstanceOfType(c) && !c.destroyed);
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) =>
-            Engine.Subtree(this).Where(g => includeInactive || g.activeInHierarchy).SelectMany(g => g.components.OfType<T>()).ToArray();
 
         public T AddComponent<T>() where T : Component, new()
         {
@@ -79,19 +75,6 @@ namespace UnityEngine
             if (!Engine.loading && activeInHierarchy) Engine.Wake(c);
             return c;
         }
-
-        // Finds an active object by its path from a root, as "Canvas/Menu/Play".
-        public static GameObject Find(string path)
-        {
-            var parts = path.Split(new[] { '/' }, 2);
-            foreach (var go in Engine.objects.ToList())
-            {
-                if (go.transform.parent != null || go.name != parts[0] || go.destroyed) continue;
-                var t = parts.Length > 1 ? go.transform.Find(parts[1]) : go.transform;
-                if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
-            }
-            return null;
-        }
     }
 
     public class Component : Object
@@ -99,10 +82,9 @@ namespace UnityEngine
         internal bool awoken, onEnabled, started;
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
-        public string tag { get => gameObject.tag; set => gameObject.tag = value; }
+        public string tag => gameObject.tag;
         public new string name { get => gameObject.name; set => gameObject.name = value; }
         public T GetComponent<T>() => gameObject.GetComponent<T>();
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
         public bool CompareTag(string t) => gameObject.CompareTag(t);
         internal virtual void OnCloned() { }
     }
@@ -123,15 +105,12 @@ namespace UnityEngine
                 }
             }
         }
-        public bool isActiveAndEnabled => _enabled && gameObject.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour
     {
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
         public void StopCoroutine(IEnumerator routine) => Engine.coroutines.RemoveAll(c => c.routine == routine);
-        public void StopCoroutine(Coroutine routine) => Engine.coroutines.Remove(routine);
-        public void StopAllCoroutines() => Engine.coroutines.RemoveAll(c => c.owner == this);
         public static void print(object message) => Console.WriteLine(message);
     }
 
@@ -148,12 +127,9 @@ namespace UnityEngine
             get => _parent == null ? localPosition : _parent.position + localPosition;
             set => localPosition = _parent == null ? value : value - _parent.position;
         }
-        public Quaternion rotation { get => localRotation; set => localRotation = value; }
-        public Vector3 eulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
         public Vector3 lossyScale => _parent == null ? localScale : Vector3.Scale(_parent.lossyScale, localScale);
         public Transform parent { get => _parent; set => SetParent(value, true); }
         public Transform root => _parent == null ? this : _parent.root;
-        public int childCount => children.Count;
 
         public void SetParent(Transform p, bool worldPositionStays = true)
         {
@@ -177,7 +153,6 @@ namespace UnityEngine
             return t;
         }
         public Transform GetChild(int index) => children[index];
-        public int GetSiblingIndex() => _parent == null ? 0 : _parent.children.IndexOf(this);
         public void SetAsFirstSibling()
         {
             if (_parent == null) return;

@@ -13,27 +13,26 @@ using System.Text.Json;
 
 namespace UnityEngine
 {
-    public enum KeyCode { None, Escape }
+    public enum KeyCode { Escape }
     public enum RuntimePlatform { Android, IPhonePlayer, OSXPlayer }
-    public enum SystemLanguage { Chinese, ChineseSimplified, English, French, Unknown }
+    public enum SystemLanguage { Chinese, ChineseSimplified, English }
 
     public static class Input
     {
-        static bool held, down, up;
+        static bool held, down;
         static readonly HashSet<KeyCode> keysUp = new HashSet<KeyCode>();
         public static bool multiTouchEnabled = true;
         public static Vector3 mousePosition;
         public static bool GetMouseButtonDown(int button) => button == 0 && down;
         public static bool GetMouseButton(int button) => button == 0 && held;
-        public static bool GetMouseButtonUp(int button) => button == 0 && up;
         public static bool GetKeyUp(KeyCode key) => keysUp.Contains(key);
 
         // The device's side: a finger goes down, moves, lifts; a key is released. Each lasts the next frame.
         public static void Touch(float x) { mousePosition = new Vector3(x, Screen.height / 2f); held = down = true; }
         public static void Drag(float x) => mousePosition = new Vector3(x, mousePosition.y);
-        public static void Release() { held = false; up = true; }
+        public static void Release() => held = false;
         public static void ReleaseKey(KeyCode key) => keysUp.Add(key);
-        internal static void EndFrame() { down = up = false; keysUp.Clear(); }
+        internal static void EndFrame() { down = false; keysUp.Clear(); }
         internal static void Reset() { held = false; EndFrame(); mousePosition = Vector3.zero; }
     }
 
@@ -76,20 +75,15 @@ namespace UnityEngine
         static void Set(string key, string kind, string value) { Values[key] = kind + value; Save(); }
 
         public static int GetInt(string key, int defaultValue = 0) => Get(key, "i:") is string s ? int.Parse(s) : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0) => Get(key, "f:") is string s ? float.Parse(s, CultureInfo.InvariantCulture) : defaultValue;
         public static string GetString(string key, string defaultValue = "") => Get(key, "s:") ?? defaultValue ?? "";
         public static void SetInt(string key, int value) => Set(key, "i:", value.ToString());
-        public static void SetFloat(string key, float value) => Set(key, "f:", value.ToString(CultureInfo.InvariantCulture));
         public static void SetString(string key, string value) => Set(key, "s:", value);
-        public static bool HasKey(string key) => Values.ContainsKey(key);
-        public static void DeleteAll() { Values.Clear(); Save(); }
         public static void Save() => System.IO.File.WriteAllText(File, JsonSerializer.Serialize(Values));
     }
 
     public class TextAsset : Object
     {
         public string text;
-        public byte[] bytes;
     }
 
     // Loads from the Resources folder beside the program: text as TextAsset, .mp3 as AudioClip, .mat as Material.
@@ -112,7 +106,7 @@ namespace UnityEngine
             {
                 case ".mp3": asset = AudioClip.Decode(bytes, name); break;
                 case ".mat": asset = new Material { name = name }; break;
-                default: asset = new TextAsset { name = name, bytes = bytes, text = WWW.Utf8(bytes) }; break;
+                default: asset = new TextAsset { name = name, text = WWW.Utf8(bytes) }; break;
             }
             return cache[path] = asset;
         }
@@ -155,12 +149,11 @@ namespace UnityEngine
         float oneShotEnd = -1;
         public AudioClip clip;
         public float time, pitch = 1, volume = 1;
-        public bool loop, playOnAwake;
+        public bool loop;
         public AudioClip lastOneShot { get; private set; }
         public bool isPlaying => playing || Time.time < oneShotEnd;
         public void Play() { if (clip != null) playing = true; }
         public void Stop() { playing = false; time = 0; }
-        public void Pause() => playing = false;
         public void PlayOneShot(AudioClip c, float volumeScale = 1)
         {
             if (c == null) return;

@@ -11,13 +11,10 @@ namespace UnityEngine
     {
         public float x, y;
         public Vector2(float x, float y) { this.x = x; this.y = y; }
-        public static Vector2 zero => new Vector2(0, 0);
         public static Vector2 right => new Vector2(1, 0);
-        public static Vector2 up => new Vector2(0, 1);
         public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
         public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
         public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
-        public static Vector2 operator *(float d, Vector2 a) => a * d;
         public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
         public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
         public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2})", x, y);
@@ -35,9 +32,7 @@ namespace UnityEngine
         public static Vector3 forward => new Vector3(0, 0, 1);
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
-        public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
         public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
-        public static Vector3 operator *(float d, Vector3 a) => a * d;
         public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
         public static bool operator ==(Vector3 a, Vector3 b) => (a - b).magnitude < 1e-5f;
         public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
@@ -60,7 +55,6 @@ namespace UnityEngine
         }
         static float Wrap(float a) => ((a % 360) + 360) % 360;
         public static Quaternion Euler(Vector3 e) => new Quaternion { eulerAngles = e };
-        public static Quaternion Euler(float x, float y, float z) => Euler(new Vector3(x, y, z));
     }
 
     public struct Color
@@ -69,7 +63,6 @@ namespace UnityEngine
         public Color(float r, float g, float b, float a = 1) { this.r = r; this.g = g; this.b = b; this.a = a; }
         public static Color white => new Color(1, 1, 1);
         public static Color black => new Color(0, 0, 0);
-        public static Color clear => new Color(0, 0, 0, 0);
         public static Color Lerp(Color x, Color y, float t)
         {
             t = Mathf.Clamp01(t);
@@ -135,7 +128,6 @@ namespace UnityEngine
         public static int Abs(int i) => Math.Abs(i);
         public static float Min(float a, float b) => Math.Min(a, b);
         public static float Min(params float[] values) => values.Min();
-        public static float Max(float a, float b) => Math.Max(a, b);
         public static float Clamp01(float t) => t < 0 ? 0 : t > 1 ? 1 : t;
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
         public static float SmoothStep(float from, float to, float t)
@@ -152,6 +144,5 @@ namespace UnityEngine
         public static void InitState(int seed) => rnd = new System.Random(seed);
         public static int Range(int min, int max) => max <= min ? min : rnd.Next(min, max);
         public static float Range(float min, float max) => min + (float)rnd.NextDouble() * (max - min);
-        public static float value => (float)rnd.NextDouble();
     }
 }

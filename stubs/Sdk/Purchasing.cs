@@ -7,16 +7,15 @@ using System.Linq;
 
 namespace UnityEngine.Purchasing
 {
-    public enum ProductType { Consumable, NonConsumable, Subscription }
+    public enum ProductType { Consumable }
     public enum PurchaseProcessingResult { Complete, Pending }
-    public enum PurchaseFailureReason { PaymentDeclined, UserCancelled, Unknown }
-    public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
+    public enum PurchaseFailureReason { PaymentDeclined }
+    public enum InitializationFailureReason { PurchasingUnavailable }
 
     public class ProductDefinition
     {
         public string id { get; }
-        public ProductType type { get; }
-        public ProductDefinition(string id, ProductType type) { this.id = id; this.type = type; }
+        public ProductDefinition(string id) { this.id = id; }
     }
 
     public class Product
@@ -65,7 +64,7 @@ namespace UnityEngine.Purchasing
         public static ConfigurationBuilder Instance(StandardPurchasingModule module) => new ConfigurationBuilder();
         public ConfigurationBuilder AddProduct(string id, ProductType type)
         {
-            products.Add(new Product { definition = new ProductDefinition(id, type) });
+            products.Add(new Product { definition = new ProductDefinition(id) });
             return this;
         }
     }
