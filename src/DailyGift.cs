@@ -24,7 +24,7 @@ public class DailyGift : MonoBehaviour
     /// </summary>
     public static int DueNumber()
     {
-        return ((Configuration.GetDailyGiftNumber() + 1) % 5 + 5) % 5;
+        return (Configuration.GetDailyGiftNumber() + 1) % 5;
     }
 
     public void Claim()

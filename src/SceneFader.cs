@@ -61,16 +61,8 @@ public class SceneFader : MonoBehaviour
         Util.ShowMessage(msg, false);
     }
 
-    // Called from inside the fade, which then ends itself instead of being stopped.
-    void Fail(string msg)
-    {
-        routine = null;
-        SetError(msg);
-    }
-
     void Hide()
     {
-        fadeImage.CrossFadeAlpha(0, 0, true);
         fadeImage.canvasRenderer.SetAlpha(0);
         fadeImage.enabled = false;
         progressText.gameObject.SetActive(false);
@@ -102,13 +94,13 @@ public class SceneFader : MonoBehaviour
                 {
                     if (data.GetError() != null)
                     {
-                        Fail(data.GetError());
+                        SetError(data.GetError());
                         yield break;
                     }
                     // Downloaded bytes that do not decode leave a Failed clip.
                     if (data.current != null)
                     {
-                        Fail(LocalizationManager.instance.GetLocalizedValue("SONG_LOAD_FAILED"));
+                        SetError(LocalizationManager.instance.GetLocalizedValue("SONG_LOAD_FAILED"));
                         yield break;
                     }
                     progressText.gameObject.SetActive(true);
