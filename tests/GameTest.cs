@@ -15,6 +15,7 @@ using Xunit;
 // the host's own commands; a test that needs the song server starts one on 127.0.0.1.
 public abstract class GameTest : IDisposable
 {
+    protected const string Rows = "Canvas/SongList/Scroll/Content/";
     static readonly Dictionary<FieldInfo, object> defaults =
         typeof(RemoteVariables).GetFields(BindingFlags.Public | BindingFlags.Static).ToDictionary(f => f, f => f.GetValue(null));
     protected readonly string data = Path.Combine(Path.GetTempPath(), "ballhop-tests", Guid.NewGuid().ToString("N"));

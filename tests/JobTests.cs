@@ -10,8 +10,6 @@ using Xunit;
 // One test for each job in shared/JOBS.md, in its order.
 public class JobTests : GameTest
 {
-    const string Rows = "Canvas/SongList/Scroll/Content/";
-
     [Fact]
     public void StartBringsUpHomeWhoseManagersSurviveSceneLoads()
     {

@@ -8,8 +8,6 @@ using Xunit;
 // The rules, branches and error paths that the jobs rest on.
 public class RuleTests : GameTest
 {
-    const string Rows = "Canvas/SongList/Scroll/Content/";
-
     static float PlatformWidth() => Engine.Objects.First(o => o.name == "Square" && o.activeInHierarchy).transform.localScale.x;
 
     [Fact]
