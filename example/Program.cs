@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using UnityEngine;
+using UnityEngine.Advertisements;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
@@ -14,7 +15,7 @@ public static class Host
     public static void Main(string[] args)
     {
         Start(Environment.GetEnvironmentVariable("GAME_DATA") ?? System.IO.Path.Combine(Environment.CurrentDirectory, "save"));
-        Console.WriteLine("Commands: click PATH, touch X, drag X, release, swipe PATH DX, back, pause, resume, wait SECONDS, screen");
+        Console.WriteLine("Commands: click PATH, touch X, drag X, release, swipe PATH DX, back, pause, resume, wait SECONDS, ad skipped|failed|finished, screen");
         string line;
         while (!Engine.quit && (line = Console.ReadLine()) != null)
         {
@@ -42,6 +43,8 @@ public static class Host
             case "click":
                 var button = Find(w[1])?.GetComponent<Button>();
                 if (button == null || !button.interactable) return "no button at " + w[1] + "\n";
+                // As in Unity, objects enabled in the last frame have had Start before a touch reaches them.
+                Engine.StartPending();
                 button.onClick.Invoke();
                 break;
             case "touch": Input.Touch(Num(1)); break;
@@ -60,6 +63,7 @@ public static class Host
             case "pause": Engine.Pause(true); return "";
             case "resume": Engine.Pause(false); return "";
             case "wait": Engine.Run(Num(1)); return "";
+            case "ad": Advertisement.result = (ShowResult)Enum.Parse(typeof(ShowResult), w[1], true); return "";
             case "screen": return Screen();
             default: return "unknown command " + w[0] + "\n";
         }
@@ -110,7 +114,8 @@ public static class Host
             {
                 var ball = Ball.b.transform.position;
                 s.Append("ball " + ball + ", drag to x = " + UnityEngine.Screen.width / 2 + " + " + (UnityEngine.Screen.width / RemoteVariables.FingerSpeed).ToString("F0") + " px per unit from where you touched\n");
-                foreach (var p in NextPlatforms(3)) s.Append("  platform " + p.position + "\n");
+                foreach (var p in NextPlatforms(3))
+                    s.Append("  platform " + p.position + ", width " + (p.lossyScale.x * p.GetComponent<BoxCollider>().size.x).ToString("0.##") + "\n");
             }
         }
         return s.ToString();

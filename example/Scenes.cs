@@ -263,12 +263,13 @@ public static class Scenes
         controller.streakPs = With<ParticleSystem>(themeId == 1 ? "Snow" : "Streak", null);
 
         // Platforms are 1.2 wide: a ball steered onto the next one lands on it, one that misses falls.
+        // The collider is on the Square, so it follows the size the game gives the platform.
         var block = Obj("Block");
-        block.tag = "Block";
-        block.AddComponent<BoxCollider>().size = new Vector3(1.2f, 0.6f, 1.2f);
         block.AddComponent<PlatformJoker>().curve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(0.5f, -1), new Keyframe(1, 0));
         var square = Obj("Square", block);
+        square.tag = "Block";
         square.transform.localScale = new Vector3(1, 0.2f, 1);
+        square.AddComponent<BoxCollider>().size = new Vector3(1.2f, 1, 1.2f);
         square.AddComponent<MeshRenderer>().sharedMaterial = new Material { name = "Platform" };
         With<ParticleSystem>("PS", square, false);
         With<Animator>("Perfect", square);

@@ -31,6 +31,8 @@ public class BallList : MonoBehaviour
         // Clears the highlight left from the previous opening before reading the saved choice.
         balls[selectedid].GetComponent<Image>().sprite = normal;
         selectedid = CoreData.GetSelectedBall();
+        videoBtn.SetActive(false);
+        purchaseBtn.SetActive(false);
         for (int i = 0; i < balls.Length; ++i)
         {
             if (CoreData.IsOpenBall(i))

@@ -321,8 +321,8 @@ public class RemoteFilesData : MonoBehaviour
     }
 
     /// <summary>
-    /// Same Last-Modified check as the config; when unchanged, the bundled language file is loaded
-    /// rather than a cached copy.
+    /// Same Last-Modified check as the config; when unchanged, the cached language file is loaded,
+    /// or the bundled one when nothing is cached.
     /// </summary>
     public void UpdateLanguage()
     {
@@ -339,6 +339,9 @@ public class RemoteFilesData : MonoBehaviour
 
     public static string GetLanguageData()
     { 
+        string data = LoadFile(languageFileName);
+        if (data != string.Empty)
+            return data;
         TextAsset text = Resources.Load(languageFileName.Replace(".csv", string.Empty)) as TextAsset;
         return text.text;
     }

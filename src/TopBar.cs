@@ -61,6 +61,8 @@ public class TopBar : MonoBehaviour {
         {
             SoundManager.instance.PlayBuy();
         }
+        // The saved balance changes at once; only the shown count waits for the text effect.
+        CoreData.instance.SetDiamonds(change);
         StartCoroutine(PlayTextEffect(change));
     }
     IEnumerator PlayTextEffect(int amount)
@@ -101,9 +103,6 @@ public class TopBar : MonoBehaviour {
         // gives int(1.6) * 4 = 4 per frame.
         updateAmountFrame = (int)(Time.deltaTime * updateAmount) * 4;
         if (updateAmountFrame == 0) updateAmountFrame = 1;
-        // The saved balance is changed only after the delay, so diamonds are given or taken later
-        // than the sound.
-        CoreData.instance.SetDiamonds(amount);
     }
     public void UpdateScore(int score)
     {

@@ -50,7 +50,7 @@ public class JobTests : GameTest
         Assert.Equal("Paper Lanterns", Host.Find(Rows + "Opened(Clone)#2").transform.Find("Name").GetComponent<UnityEngine.UI.Text>().text);
         Assert.Null(Host.Find(Rows + "Locked(Clone)"));
 
-        Do("click " + Rows + "Video(Clone)", "wait 0.1");
+        Do("click " + Rows + "Video(Clone)", "wait 1");
         Assert.Equal(SONGTYPE.OPEN, Configuration.GetSongType("song3.mp3", "VIDEO"));
         Assert.Null(Host.Find(Rows + "Video(Clone)"));
 
@@ -85,18 +85,17 @@ public class JobTests : GameTest
         PlayFirstSong();
         Tap();
         for (int i = 0; i < 5; i++) Hop();
-        Hop(3);
-        Assert.True(UIController.ui.continueui.activeSelf);
-        Do("wait 2");
-        Assert.Equal("3", TextAt("Canvas/Continue/CountDown").text);
-        Do("click Canvas/Continue/Watch", "wait 0.1");
+        Do("drag 0");
+        Until(() => !GameController.controller.game);
+        // One click on the continue screen that has just appeared.
+        Do("click Canvas/Continue/Watch", "wait 1");
         Assert.False(UIController.ui.continueui.activeSelf);
         var ball = Ball.b.transform.position;
         Assert.Contains(Engine.Objects, o => o.CompareTag("Block") && o.transform.position.z == ball.z && o.transform.position.x == 0);
         Do("release");
         Tap();
-        Hop();
-        Assert.Equal(6, GameController.controller.score);
+        for (int i = 0; i < 3; i++) Hop();
+        Assert.Equal(8, GameController.controller.score);
         Hop(3);
         Assert.False(UIController.ui.continueui.activeSelf);
         Assert.True(UIController.ui.gameover.activeSelf);
@@ -118,7 +117,7 @@ public class JobTests : GameTest
         Assert.Equal(1, CoreData.GetBestStars());
         Assert.Contains("Song_Morning_Hop {Finish=1, Stars=1, EndlessMode=0}", Analytics.events);
         Assert.Equal("Glass River", TextAt("Canvas/GameOver/VideoSong/Song").text);
-        Do("click Canvas/GameOver/VideoSong", "wait 0.1");
+        Do("click Canvas/GameOver/VideoSong", "wait 1");
         Assert.Equal(SONGTYPE.OPEN, Configuration.GetSongType("song3.mp3", "VIDEO"));
         Assert.Null(Host.Find("Canvas/GameOver/VideoSong"));
 
@@ -139,12 +138,14 @@ public class JobTests : GameTest
         Do("click Canvas/Menu/Balls", "click Canvas/BallList/Balls/Ball1", "click Canvas/BallList/Buy");
         Assert.Equal("Not enough diamonds!", TextAt("Canvas/Message/Text").text);
         CoreData.instance.SetDiamonds(100);
-        Do("click Canvas/Message/Close", "click Canvas/BallList/Buy", "wait 1");
+        Do("click Canvas/Message/Close", "click Canvas/BallList/Close", "click Canvas/Menu/Balls");
+        Assert.Null(Host.Find("Canvas/BallList/Buy"));
+        Do("click Canvas/BallList/Balls/Ball1", "click Canvas/BallList/Buy", "wait 1");
         Assert.True(CoreData.IsOpenBall(1));
         Assert.Equal(0, CoreData.instance.GetDiamonds());
         Assert.Null(Host.Find("Canvas/BallList/Balls/Ball1/Lock"));
 
-        Do("click Canvas/BallList/Balls/Ball3", "click Canvas/BallList/Video", "wait 0.1");
+        Do("click Canvas/BallList/Balls/Ball3", "click Canvas/BallList/Video", "wait 1");
         Assert.True(CoreData.IsOpenBall(3));
         Do("click Canvas/BallList/Balls/Ball1");
         Assert.Equal(1, CoreData.GetSelectedBall());
@@ -170,7 +171,7 @@ public class JobTests : GameTest
         Assert.Equal(1, CoreData.GetSelectedTheme());
         Assert.Equal(0, CoreData.instance.GetDiamonds());
 
-        Do("click Canvas/Themes/Scroll/Panel/Theme2", "wait 1", "click Canvas/Themes/Scroll/Panel/Theme2/Video", "wait 0.1");
+        Do("click Canvas/Themes/Scroll/Panel/Theme2", "wait 1", "click Canvas/Themes/Scroll/Panel/Theme2/Video", "wait 1");
         Assert.True(CoreData.IsOpenTheme(2));
         Do("click Canvas/Themes/Scroll/Panel/Theme0");
         Assert.Equal(0, CoreData.GetSelectedTheme());
@@ -190,7 +191,7 @@ public class JobTests : GameTest
         Do("click Canvas/Shop/Window/Package2", "wait 1");
         Assert.Equal(300, CoreData.instance.GetDiamonds());
         Assert.Equal("Purchase successful!", TextAt("Canvas/Message/Text").text);
-        Do("click Canvas/Message/Close", "click Canvas/Shop/Window/Package0", "wait 1");
+        Do("click Canvas/Message/Close", "click Canvas/Shop/Window/Package0", "wait 2");
         Assert.Equal(350, CoreData.instance.GetDiamonds());
         Assert.Equal("350", TextAt("Canvas/TopBar/Diamonds/Count").text);
         Do("click Canvas/Shop/Close", "wait 0.2");
@@ -317,10 +318,14 @@ public class JobTests : GameTest
     public void RewardVideosGrantOnlyWhenFinished()
     {
         StartHome();
-        Advertisement.result = ShowResult.Skipped;
-        Do("click Canvas/Menu/Shop", "click Canvas/Shop/Window/Package0", "wait 1");
+        Do("ad skipped", "click Canvas/Menu/Shop", "click Canvas/Shop/Window/Package0", "wait 1");
         Assert.Equal(0, CoreData.instance.GetDiamonds());
         Assert.Equal("The ad was skipped before reaching the end.", TextAt("Canvas/Message/Text").text);
+        Do("ad failed", "click Canvas/Message/Close", "click Canvas/Shop/Window/Package0", "wait 1");
+        Assert.Equal(0, CoreData.instance.GetDiamonds());
+        Assert.Equal("The ad failed to be shown.", TextAt("Canvas/Message/Text").text);
+        Do("ad finished", "click Canvas/Message/Close", "click Canvas/Shop/Window/Package0", "wait 1");
+        Assert.Equal(50, CoreData.instance.GetDiamonds());
         Advertisement.ready = false;
         Do("click Canvas/Shop/Window/Package0");
         Assert.Equal("No video available right now, please try again later.", TextAt("Canvas/Message/Text").text);
@@ -342,7 +347,7 @@ public class JobTests : GameTest
     {
         StartHome();
         Do("click Canvas/Menu/Settings", "click Canvas/Settings/RemoveAds", "click Canvas/Settings/Close", "click Canvas/Menu/Balls",
-            "click Canvas/BallList/Balls/Ball2", "click Canvas/BallList/Video", "wait 0.1", "click Canvas/BallList/Close");
+            "click Canvas/BallList/Balls/Ball2", "click Canvas/BallList/Video", "wait 1", "click Canvas/BallList/Close");
         PlayFirstSong();
         Tap();
         Assert.Equal(new[] { "Button_Settings", "Button_Remove_Ads", "VideoNoneSkipable_Attempt {Type=UNLOCKBALL}",
@@ -369,6 +374,9 @@ public class JobTests : GameTest
         AudioPlayer.Resume();
         Do("wait 19.5");
         Assert.True(AudioPlayer.IsPlaying(0));
+        // Done eating (at 292 until about 16 s), the deer walks on to the right edge.
+        Assert.InRange(deer.anchoredPosition.x, 300, 536);
+        Assert.Equal("Walk", deer.GetComponent<Animator>().state);
         Do("wait 1");
         Assert.False(AudioPlayer.IsPlaying(0));
         AudioPlayer.Play(1, "Sound/song1");

@@ -78,7 +78,10 @@ public class RuleTests : GameTest
         Assert.Same(SoundManager.instance.impact, SoundManager.instance.audioSource.lastOneShot);
         for (int i = 0; i < 4; i++) Hop();
         Assert.Same(SoundManager.instance.impactExtend, SoundManager.instance.audioSource.lastOneShot);
-        Hop(0.5f);
+        // Beyond an unscaled platform's reach, within the widened one's.
+        Hop(0.9f);
+        Assert.Equal(6, GameController.controller.score);
+        Assert.Contains("width 1.44", Host.Screen());
         Assert.Equal(1.2f, PlatformWidth(), 2);
         Hop(0.5f);
         Hop(0.5f);
@@ -108,7 +111,8 @@ public class RuleTests : GameTest
         var notices = new System.Collections.Generic.HashSet<string>();
         while (Ball.b.ph.endlessMode == 0)
         {
-            Hop();
+            // A text platform covers every x position: steer off its centre.
+            Hop(Host.NextPlatforms(1)[0].localScale.x > 2 ? 2 : 0);
             foreach (var t in Engine.Objects.Select(o => o.GetComponent<TextMesh>()).Where(t => t != null && t.gameObject.activeInHierarchy)) notices.Add(t.text);
         }
         Assert.Contains("Endless mode", notices);
@@ -143,18 +147,41 @@ public class RuleTests : GameTest
     }
 
     [Fact]
-    public void TheDiamondBalanceChangesAfterTheTextEffect()
+    public void TheDiamondBalanceIsSavedAtOnceAndShownAfterTheTextEffect()
     {
         StartHome();
-        TopBar.instance.UpdateDiamond(40);
+        TopBar.instance.UpdateDiamond(100);
+        Assert.Equal(100, CoreData.instance.GetDiamonds());
         Do("wait 0.2");
-        Assert.Equal(0, CoreData.instance.GetDiamonds());
-        Assert.Equal("+40", TextAt("Canvas/TopBar/Diamonds/Plus").text);
-        Do("wait 0.3");
-        Assert.Equal(40, CoreData.instance.GetDiamonds());
+        Assert.Equal("+100", TextAt("Canvas/TopBar/Diamonds/Plus").text);
+        Assert.Equal("0", TextAt("Canvas/TopBar/Diamonds/Count").text);
+        Do("wait 1.3");
         Assert.Null(Host.Find("Canvas/TopBar/Diamonds/Plus"));
-        Do("wait 1");
-        Assert.Equal("40", TextAt("Canvas/TopBar/Diamonds/Count").text);
+        Assert.Equal("100", TextAt("Canvas/TopBar/Diamonds/Count").text);
+        // Two purchases in a row: the second sees the first one paid.
+        Do("click Canvas/Menu/Balls", "click Canvas/BallList/Balls/Ball1", "click Canvas/BallList/Buy", "click Canvas/BallList/Close",
+            "click Canvas/Menu/Songs", "click " + Rows + "Locked(Clone)");
+        Assert.Equal(0, CoreData.instance.GetDiamonds());
+        Assert.Equal("Not enough diamonds!", TextAt("Canvas/Message/Text").text);
+        // A scene load right after a purchase keeps it.
+        TopBar.instance.UpdateDiamond(80);
+        Do("click Canvas/Message/Close", "click " + Rows + "Locked(Clone)", "click " + Rows + "Opened(Clone)");
+        Until(() => Engine.scene == "Theme0");
+        Assert.Equal(30, CoreData.instance.GetDiamonds());
+        Assert.Equal(SONGTYPE.OPEN, Configuration.GetSongType("song2.mp3", "LOCK"));
+    }
+
+    [Fact]
+    public void TheCachedLanguageFileIsReadAtAnOfflineStartAndOnEachLanguageChange()
+    {
+        Directory.CreateDirectory(data);
+        File.WriteAllText(Path.Combine(data, "localization.csv"), "Key,English,French,Spanish\nSONGS,Tracks,Chansons,Canciones\nCLOSE,Close,Fermer,Cerrar\n");
+        StartHome();
+        Assert.Equal("Tracks", TextAt("Canvas/Menu/Songs/Text").text);
+        Do("click Canvas/Menu/Settings", "click Canvas/Settings/Languages/LangItem(Clone)#3");
+        Assert.Equal("Cerrar", TextAt("Canvas/Settings/Close/Text").text);
+        Do("click Canvas/Settings/Languages/LangItem(Clone)#1", "click Canvas/Settings/Close");
+        Assert.Equal("Tracks", TextAt("Canvas/Menu/Songs/Text").text);
     }
 
     [Fact]
@@ -181,7 +208,9 @@ public class RuleTests : GameTest
         PlayFirstSong();
         Tap();
         Hop(3);
-        Do("wait 6");
+        Do("wait 2");
+        Assert.Equal("3", TextAt("Canvas/Continue/CountDown").text);
+        Do("wait 4");
         Assert.True(UIController.ui.gameover.activeSelf);
         Assert.Equal(0, GameController.controller.replayCount);
         Assert.Contains("VideoSkipable_Play", Analytics.events);

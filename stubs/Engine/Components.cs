@@ -81,7 +81,7 @@ namespace UnityEngine
     {
         public string state = "";
         public void Play(string stateName, int layer = -1, float normalizedTime = 0) => state = stateName;
-        public void StopPlayback() => state = "";
+        public void StopPlayback() { }
     }
     public class Animation : Behaviour
     {

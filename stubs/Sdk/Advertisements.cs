@@ -1,5 +1,6 @@
-// Stand-in for the Unity Ads SDK: initializes, is ready, and a shown ad reports its result (Finished
-// unless a test sets another) through resultCallback on the next frame, isShowing until then.
+// Stand-in for the Unity Ads SDK: initializes, is ready, and a shown ad plays for a second of frames,
+// isShowing meanwhile, then reports its result (Finished unless the host's `ad` command or a test sets
+// another) through resultCallback.
 using System;
 
 namespace UnityEngine.Advertisements
@@ -27,7 +28,7 @@ namespace UnityEngine.Advertisements
                 isShowing = false;
                 Console.WriteLine("[ads] " + placementId + " " + result);
                 options?.resultCallback?.Invoke(result);
-            });
+            }, 1);
         }
 
         internal static void Reset() { isInitialized = isShowing = false; ready = true; result = ShowResult.Finished; }
