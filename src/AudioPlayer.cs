@@ -48,7 +48,7 @@ public class AudioPlayer : MonoBehaviour
         androidMediaPlayer = new AndroidJavaObject("android.media.MediaPlayer");
     }
 
-    void Destroy()
+    void OnDestroy()
     {
         if (androidMediaPlayer != null) {
             androidMediaPlayer.Call ("release");
@@ -104,6 +104,7 @@ public class AudioPlayer : MonoBehaviour
                     }
                     int priority = 1;
                     int id = androidSoundPool.Call<int>("load", assetFD, priority);
+                    assetFD.Call("close");
                     if (id != 0)
                     {
                         AudioPlayerData data;

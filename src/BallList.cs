@@ -33,6 +33,7 @@ public class BallList : MonoBehaviour
         selectedid = CoreData.GetSelectedBall();
         videoBtn.SetActive(false);
         purchaseBtn.SetActive(false);
+        selectedBtn.SetActive(true);
         for (int i = 0; i < balls.Length; ++i)
         {
             if (CoreData.IsOpenBall(i))
@@ -75,6 +76,7 @@ public class BallList : MonoBehaviour
         }
         else if (selectedid != id)
         {
+            selectedBtn.SetActive(true);
             videoBtn.SetActive(false);
             purchaseBtn.SetActive(false);
             CoreData.SetSelectedBall(id);

@@ -70,7 +70,7 @@ public class CoreData : MonoBehaviour
     {
         // With no stored song, or one no longer in the remote list, the first song in the list is
         // used; an empty list throws at the indexer below.
-        string id = PlayerPrefs.GetString(stringCurrentSong, null);
+        string id = PlayerPrefs.GetString(stringCurrentSong, string.Empty);
 
         if (!RemoteFilesData.instance.songList.ContainsKey(id))
         {

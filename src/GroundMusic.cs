@@ -31,6 +31,7 @@ public class GroundMusic : MonoBehaviour
             yield break;
         }
         audioSource.clip = clip;
+        audioSource.time = time;
         audioSource.Play();
     }
 

@@ -99,6 +99,10 @@ public class LocalizationManager : MonoBehaviour
             {
                 langValueID = supportedList.IndexOf(defaultLanguage);
             }
+            // supportedList skips empty headers, so the chosen language's grid row is looked up.
+            if (langValueID >= 0)
+                for (int j = 0; j < grid.GetUpperBound(0); ++j)
+                    if (grid[j, 0].Trim() == supportedList[langValueID]) { langValueID = j; break; }
 
             if (langKeyID >= 0 && langValueID >= 0)
             for (int i = 0; i < grid.GetUpperBound(1); ++i)

@@ -47,7 +47,7 @@ public class SettingList : MonoBehaviour
                 v.x = -145;
             }
             else
-            if (i % 3 == 0)
+            if (i % 3 == 2)
             {
                 v.x = 0;
             }
@@ -76,8 +76,8 @@ public class SettingList : MonoBehaviour
             // Reloads the localized strings for the new language right away.
             LocalizationManager.instance.GetDictionary(RemoteFilesData.GetLanguageData(), language);
             // If the saved language matched no button, selectedId is still 0 and langItems[0] is
-            // null here.
-            DeactiveItem(langItems[selectedId]);
+            // null, so there is no old button to deactivate.
+            if (langItems[selectedId] != null) DeactiveItem(langItems[selectedId]);
             ActiveItem(langItems[i]);
             selectedId = i;
             AnalysticHelper.ButtonClick(FIRE_EVENT.Change_Language);

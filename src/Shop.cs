@@ -53,7 +53,7 @@ public class Shop : MonoBehaviour {
         // next open shows it.
         GameObject window = transform.Find("Window").gameObject;
         window.SetActive(false);
-        bg.CrossFadeAlpha(1, 0.1f, false);
+        bg.CrossFadeAlpha(0, 0.1f, false);
         yield return new WaitForSeconds(0.1f);
         window.SetActive(true);
         this.gameObject.SetActive(false);

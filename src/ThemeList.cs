@@ -326,6 +326,7 @@ public class ThemeList : MonoBehaviour
         if (num >= 0 && num < bttn.Count)
         {
             minButtonNum = num; //min button number
+            dragging = false;
             if (effect)
             {
                 MoveToBttn(minButtonNum * -bttnDistance, .4f);

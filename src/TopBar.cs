@@ -89,6 +89,9 @@ public class TopBar : MonoBehaviour {
         // The count starts rolling only after the 0.4 s +/- text effect.
         yield return new WaitForSeconds(0.4f);
         diamondPlusText.transform.gameObject.SetActive(false);
+        // What is still rolling from an earlier change is netted with this one.
+        amount += updateSign * updateAmount;
+        updateAmount = 0;
         if(amount < 0)
         {
             updateSign = -1;

@@ -163,6 +163,9 @@ public class JobTests : GameTest
         Assert.Equal(-260, ThemeList.instance.panel.anchoredPosition.x, 0);
         Do("swipe Canvas/Themes/Scroll -100", "wait 1");
         Assert.Equal(-520, ThemeList.instance.panel.anchoredPosition.x, 0);
+        // Next at the last card nudges past it, and the carousel eases back.
+        Do("click Canvas/Themes/Next", "wait 1");
+        Assert.Equal(-520, ThemeList.instance.panel.anchoredPosition.x, 0);
         Do("click Canvas/Themes/Prev", "wait 1", "click Canvas/Themes/Scroll/Panel/Theme1/Buy");
         Assert.Equal("Not enough diamonds!", TextAt("Canvas/Message/Text").text);
         CoreData.instance.SetDiamonds(200);
@@ -222,6 +225,8 @@ public class JobTests : GameTest
     public void SettingsToggleSoundMusicAndLanguageAndRateUs()
     {
         StartHome();
+        // A saved language the language file no longer has: no button starts selected.
+        Configuration.SetLanguageID("German");
         Do("click Canvas/Menu/Settings", "click Canvas/Settings/Sound");
         Assert.Equal(0, PlayerPrefs.GetInt("sound", 1));
         Assert.Equal(0.4f, HomeManager.instance.settings.GetComponent<SettingList>().sound.color.a);
@@ -381,6 +386,10 @@ public class JobTests : GameTest
         Assert.False(AudioPlayer.IsPlaying(0));
         AudioPlayer.Play(1, "Sound/song1");
         AudioPlayer.Stop(1);
+        Assert.False(AudioPlayer.IsPlaying(1));
+        // Leaving Home destroys the player, which releases the sound pool and its looping sound.
+        AudioPlayer.Play(1, "Sound/song1", 1, true);
+        PlayFirstSong();
         Assert.False(AudioPlayer.IsPlaying(1));
     }
 }

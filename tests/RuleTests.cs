@@ -36,6 +36,9 @@ public class RuleTests : GameTest
         LocalizationManager.instance.GetDictionary(csv, "German");
         Assert.Equal("Two\nlines", LocalizationManager.instance.GetLocalizedValue("TWO"));
         Assert.Equal("Localized text not found", LocalizationManager.instance.GetLocalizedValue("NONE"));
+        // A column with an empty header is no language, and the columns after it keep their own values.
+        LocalizationManager.instance.GetDictionary("Key,English,,French\nHI,Hello,,Salut\n", "French");
+        Assert.Equal("Salut", LocalizationManager.instance.GetLocalizedValue("HI"));
     }
 
     [Fact]

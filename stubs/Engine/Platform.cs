@@ -75,7 +75,7 @@ namespace UnityEngine
         static void Set(string key, string kind, string value) { Values[key] = kind + value; Save(); }
 
         public static int GetInt(string key, int defaultValue = 0) => Get(key, "i:") is string s ? int.Parse(s) : defaultValue;
-        public static string GetString(string key, string defaultValue = "") => Get(key, "s:") ?? defaultValue ?? "";
+        public static string GetString(string key, string defaultValue = "") => Get(key, "s:") ?? defaultValue;
         public static void SetInt(string key, int value) => Set(key, "i:", value.ToString());
         public static void SetString(string key, string value) => Set(key, "s:", value);
         public static void Save() => System.IO.File.WriteAllText(File, JsonSerializer.Serialize(Values));
