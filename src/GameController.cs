@@ -126,8 +126,8 @@ public class GameController : MonoBehaviour {
 
 			// Expected score is song length over beat interval; e.g. fullTime 120 over time 0.5
 			// gives 240, so a score of 150 rates 0.625 and earns two stars.
-			float determinant = ((float)Spawner.s.fullTime / Spawner.s.time);
-			float curScore = ((float)score/determinant);
+			float determinant = Spawner.s.fullTime / Spawner.s.time;
+			float curScore = score / determinant;
 
 			stars = 0;
 			if (curScore >= 0.3f)

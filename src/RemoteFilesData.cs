@@ -218,7 +218,7 @@ public class RemoteFilesData : MonoBehaviour
         }
         catch (Exception ex)
         {
-            Util.ShowMessage(ex.Message.ToString());
+            Util.ShowMessage(ex.Message);
         }
     }
     // save data to mp3 file
@@ -236,7 +236,7 @@ public class RemoteFilesData : MonoBehaviour
         }
         catch (Exception ex)
         {
-            SceneFader.instance.SetError(ex.Message.ToString());
+            SceneFader.instance.SetError(ex.Message);
         }
     }
     private static string LoadFile(string fileName)

@@ -63,7 +63,7 @@ public class SantaAnim : MonoBehaviour {
             return;
         }
         // 60 units a second horizontally, toward the opposite side.
-        rect.anchoredPosition -= Vector2.right * (float)direction *  Time.deltaTime * 60;
+        rect.anchoredPosition -= Vector2.right * direction *  Time.deltaTime * 60;
         Vector2 tmp = rect.anchoredPosition;
         // y = v0·t + a·t²/2 + start: with v0 40 and a -3.5 it peaks near t ≈ 11.4 s, about 229
         // above the start.

@@ -26,7 +26,7 @@ public class SettingList : MonoBehaviour
         // Entry 0 of supportedList gets no button, so it can never be picked here.
         for(int i= 1; i<LocalizationManager.instance.supportedList.Count; i++)
         {
-            GameObject go = (GameObject)Instantiate(langItem);
+            GameObject go = Instantiate(langItem);
             langItems[i] = go;
             go.SetActive(true);
             go.transform.Find("Text").GetComponent<Text>().text = LocalizationManager.instance.supportedList[i];

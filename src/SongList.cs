@@ -100,13 +100,13 @@ public class SongList : MonoBehaviour {
             switch (songType)
             {
                 case SONGTYPE.VIDEO:
-                    go = (GameObject)Instantiate(videoItem);
+                    go = Instantiate(videoItem);
                     break;
                 case SONGTYPE.OPEN:
-                    go = (GameObject)Instantiate(openedItem);
+                    go = Instantiate(openedItem);
                     break;
                 default:
-                    go = (GameObject)Instantiate(lockedItem);
+                    go = Instantiate(lockedItem);
                     break;
             }
             go.SetActive(true);
@@ -123,7 +123,7 @@ public class SongList : MonoBehaviour {
         // The row's songID must be a key in songList, or the lookup below throws.
         string songID = source.GetComponent<SongItem>().songID;
         Configuration.SetOpenSong(songID);
-        GameObject go = (GameObject)Instantiate(openedItem);
+        GameObject go = Instantiate(openedItem);
         go.SetActive(true);
         go.GetComponent<SongItem>().SetSong(SONGTYPE.OPEN, RemoteFilesData.instance.songList[songID]);
         go.transform.SetParent(openedItem.transform.parent, false);

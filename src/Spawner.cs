@@ -97,7 +97,7 @@ public class Spawner : MonoBehaviour, GameSubscriber {
 			InsertBlock (block);
 
 			for (int i = 1; i < RemoteVariables.Block_Total ; i++) {
-				GameObject plat = Instantiate (block) as GameObject;
+				GameObject plat = Instantiate (block);
 				InsertBlock (plat);
 			}
 		}
@@ -290,7 +290,7 @@ public class Spawner : MonoBehaviour, GameSubscriber {
 			if (cloneTrees != null) {
 				DestroyObject (cloneTrees);
 			}
-			cloneTrees = Instantiate (trees) as GameObject;
+			cloneTrees = Instantiate (trees);
 		}
 	}
 

@@ -33,7 +33,6 @@ namespace UnityEngine
             var go = o as GameObject ?? (o as Component)?.gameObject;
             if (go != null) go.transform.root.gameObject.keep = true;
         }
-        public static Object Instantiate(Object original) => Engine.Clone(original);
         public static T Instantiate<T>(T original) where T : Object => (T)Engine.Clone(original);
         internal Object Shallow() => (Object)MemberwiseClone();
     }
