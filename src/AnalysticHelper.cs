@@ -9,8 +9,7 @@ public class AnalysticHelper {
 	/// </summary>
 	public static void Song(string songName, FIRE_EVENT type, int stars = -1, int endlessMode = 0){
 		songName = "Song_" + songName.Replace (" ", "_");
-		Dictionary<string, object> parameters;
-		parameters = new Dictionary<string, object>{
+		Dictionary<string, object> parameters = new Dictionary<string, object>{
 			{type.ToString (), 1}
 		};
 

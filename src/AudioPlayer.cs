@@ -107,8 +107,7 @@ public class AudioPlayer : MonoBehaviour
                     assetFD.Call("close");
                     if (id != 0)
                     {
-                        AudioPlayerData data;
-                        data = new AudioPlayerData();
+                        AudioPlayerData data = new AudioPlayerData();
                         data.id = id;
                         data.time = time;
                         data.flag = true;

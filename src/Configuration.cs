@@ -50,8 +50,8 @@ public class Configuration : MonoBehaviour
 
         // Missing keys default to ads shown, and to music and sound on.
         isNoAds = PlayerPrefs.GetInt(Configuration.stringNoAds, 0);
-        musicIsOn = PlayerPrefs.GetInt(Configuration.stringMusic, 1) == 1 ? true : false;
-        soundIsOn = PlayerPrefs.GetInt(Configuration.stringSound, 1) == 1 ? true : false;
+        musicIsOn = PlayerPrefs.GetInt(Configuration.stringMusic, 1) == 1;
+        soundIsOn = PlayerPrefs.GetInt(Configuration.stringSound, 1) == 1;
 
     }
 
@@ -210,7 +210,7 @@ public class Configuration : MonoBehaviour
 
     public static bool IntroIsOn()
     {
-        return PlayerPrefs.GetInt(stringIntro, 1) == 1 ? true : false;
+        return PlayerPrefs.GetInt(stringIntro, 1) == 1;
     }
 
     public static void SetIntroOff()

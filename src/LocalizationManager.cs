@@ -74,7 +74,6 @@ public class LocalizationManager : MonoBehaviour
             }
             
 
-            string key = defaultKey;
             localizedText = new Dictionary<string, string>();
             supportedList = new List<string>();
             int langKeyID = 0;
@@ -85,7 +84,7 @@ public class LocalizationManager : MonoBehaviour
                 string tmp = grid[j, 0].Trim();
                 if (tmp != string.Empty)
                 {
-                    if(tmp == key)
+                    if(tmp == defaultKey)
                     {
                         langKeyID = j;
                     }

@@ -166,7 +166,6 @@ public class Physics2 : MonoBehaviour {
 			return false;
 		} else if (curTime > time * 1.2f) {
 			trustTime -= time;
-			curTime /= 2.0f;
 			return false;
 		}
 		

@@ -42,9 +42,8 @@ public class RemoteFilesData : MonoBehaviour
 
     public bool IsReady()
     {
-        bool tmp = true;
         // Ready only once at least one song is known and RemoteVariables reports loaded.
-        return (songList.Count > 0 && RemoteVariables.loaded == tmp);
+        return songList.Count > 0 && RemoteVariables.loaded;
     }
 
     /// <summary>

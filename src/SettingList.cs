@@ -158,10 +158,9 @@ public class SettingList : MonoBehaviour
     public void RateUs()
     {
         SoundManager.instance.PlayGameButton();
-        string url = string.Empty;
         string pattern = "http://play.google.com/store/apps/details?id={0}";
         // Builds the store page link from this app's bundle identifier.
-        url = pattern.Replace("{0}", Application.identifier);
+        string url = pattern.Replace("{0}", Application.identifier);
 
         if (!string.IsNullOrEmpty(url))
         {

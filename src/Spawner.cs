@@ -196,7 +196,7 @@ public class Spawner : MonoBehaviour, GameSubscriber {
 			bl.anim.gameObject.SetActive (true);
 			bl.obj.transform.position = spawnPos;
 
-			if (GameController.controller.game == true) {
+			if (GameController.controller.game) {
 				bl.pj.FlyEffect ();
 			}
 		}

@@ -175,8 +175,7 @@ public class ThemeList : MonoBehaviour
             }
         }
         bttn.Sort((x, y) => x.transform.localPosition.x.CompareTo(y.transform.localPosition.x));
-        int bttnLength = bttn.Count;
-        distance = new float[bttnLength]; //Create the array, length = amount of buttons
+        distance = new float[bttn.Count]; //Create the array, length = amount of buttons
         // Spacing in anchored units, used to compute snap targets; with the layout above it is
         // 260.
         bttnDistance = (int)Mathf.Abs(bttn[1].GetComponent<RectTransform>().anchoredPosition.x - bttn[0].GetComponent<RectTransform>().anchoredPosition.x); //Calculation of the distance between the buttons
