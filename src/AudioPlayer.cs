@@ -14,7 +14,7 @@ public class AudioPlayer : MonoBehaviour
     {
         public int id;
         public float time;
-        public bool flag;
+        public bool loaded;
     };
 
     private static AndroidJavaObject androidSoundPool;
@@ -110,7 +110,7 @@ public class AudioPlayer : MonoBehaviour
                         AudioPlayerData data = new AudioPlayerData();
                         data.id = id;
                         data.time = time;
-                        data.flag = true;
+                        data.loaded = true;
                         dictionary.Add(name, data);
                     }
                 }
@@ -123,7 +123,7 @@ public class AudioPlayer : MonoBehaviour
         if (androidSoundPool != null) {
             Stop(channel);
             AudioPlayerData data;
-            if (Configuration.instance.SoundIsOn() && dictionary.TryGetValue(name, out data) && data.flag)
+            if (Configuration.instance.SoundIsOn() && dictionary.TryGetValue(name, out data) && data.loaded)
             {
                 int priority = 0;
                 int doLoop = (loop)?(-1):(0);

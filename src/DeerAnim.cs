@@ -5,7 +5,7 @@ public class DeerAnim : MonoBehaviour {
     public Animator animator;
     public RectTransform rect;
     int[] positions;
-    int nextPositions;
+    int nextPosition;
 
     float eatTime;
 
@@ -33,7 +33,7 @@ public class DeerAnim : MonoBehaviour {
             
             Walk(Random.Range(1, positions.Length - 2));
         }
-        else if (rect.anchoredPosition.x < positions[nextPositions])
+        else if (rect.anchoredPosition.x < positions[nextPosition])
         {
             rect.anchoredPosition += Vector2.right * Time.deltaTime * 40;
         }
@@ -56,7 +56,7 @@ public class DeerAnim : MonoBehaviour {
 
     public void Walk(int i)
     {
-        nextPositions = i;
+        nextPosition = i;
         animator.Play("Walk");
     }
 }

@@ -81,14 +81,14 @@ public class LocalizationManager : MonoBehaviour
             //get supported language
             for (int j = 0; j < grid.GetUpperBound(0); ++j)
             {
-                string tmp = grid[j, 0].Trim();
-                if (tmp != string.Empty)
+                string header = grid[j, 0].Trim();
+                if (header != string.Empty)
                 {
-                    if(tmp == defaultKey)
+                    if(header == defaultKey)
                     {
                         langKeyID = j;
                     }
-                    supportedList.Add(tmp);
+                    supportedList.Add(header);
                 }
             }
             // An unsupported language falls back to English; if English is absent too, the

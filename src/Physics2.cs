@@ -122,25 +122,25 @@ public class Physics2 : MonoBehaviour {
 		if (endlessMode == 0 && trailParticleSystem != null) {
 			// Song progress from 0 to 1 drives all growth; halfway through, emission is 40 per
 			// second.
-			float newTimeScale = Spawner.s.music.time / Spawner.s.music.clip.length;
-			emiModule.rateOverTime = new ParticleSystem.MinMaxCurve (Mathf.Lerp (30f, 50f, newTimeScale));
+			float progress = Spawner.s.music.time / Spawner.s.music.clip.length;
+			emiModule.rateOverTime = new ParticleSystem.MinMaxCurve (Mathf.Lerp (30f, 50f, progress));
 
 			for (int i = 0; i < colorKeys.Length; i++)
-				colorKeys [i].color = Color.Lerp (Color.white, trailGradient.colorKeys [i].color, newTimeScale);
+				colorKeys [i].color = Color.Lerp (Color.white, trailGradient.colorKeys [i].color, progress);
 			for (int i = 0; i < alphaKeys.Length; i++)
-				alphaKeys [i].alpha = Mathf.Lerp (trailGradient.alphaKeys [i].alpha / 15f, trailGradient.alphaKeys [i].alpha, newTimeScale);
+				alphaKeys [i].alpha = Mathf.Lerp (trailGradient.alphaKeys [i].alpha / 15f, trailGradient.alphaKeys [i].alpha, progress);
 
             mmGradient.gradient.colorKeys = colorKeys;
             mmGradient.gradient.alphaKeys = alphaKeys;
             colorModule.color = mmGradient;
 
-			roundLight.range = Mathf.Lerp (minRange, maxRange, newTimeScale);
+			roundLight.range = Mathf.Lerp (minRange, maxRange, progress);
 			roundLight.color = colorKeys [0].color;
 
-			shapeModule.radius = Mathf.Lerp (0.01f, 0.3f, newTimeScale);
-			smokeMainModule.startLifetime = new ParticleSystem.MinMaxCurve(Mathf.Lerp(0.15f, 0.3f, newTimeScale));
+			shapeModule.radius = Mathf.Lerp (0.01f, 0.3f, progress);
+			smokeMainModule.startLifetime = new ParticleSystem.MinMaxCurve(Mathf.Lerp(0.15f, 0.3f, progress));
 
-			Ball.b.mr.material.SetColor("_EmissionColor", Color.Lerp(Color.black, trailGradient.colorKeys[colorKeys.Length - 1].color, newTimeScale));
+			Ball.b.mr.material.SetColor("_EmissionColor", Color.Lerp(Color.black, trailGradient.colorKeys[colorKeys.Length - 1].color, progress));
 		} else {
 			Ball.b.mr.material.SetColor ("_EmissionColor", trailGradient.colorKeys [colorKeys.Length - 1].color);
 			QualitySettings.shadows = ShadowQuality.Disable;
@@ -152,7 +152,7 @@ public class Physics2 : MonoBehaviour {
 			UpdateTimeScale (GetTimeScale ()); 
 		}
 
-		Vector3 position = rb.velocity;
+		Vector3 velocity = rb.velocity;
 		// Jump length is one beat divided by speed; at a beat of 0.5 and scale 1.25 a jump lasts
 		// 0.4.
 		float time = (Spawner.s.time / timeScale);
@@ -180,8 +180,8 @@ public class Physics2 : MonoBehaviour {
 
 		// Launch speed is half the flight time times gravity, so the ball lands exactly after
 		// curTime.
-		position.y = Mathf.Abs ((curTime / 2f) * Physics.gravity.y);
-		rb.velocity = position;
+		velocity.y = Mathf.Abs ((curTime / 2f) * Physics.gravity.y);
+		rb.velocity = velocity;
 
 		Spawner.s.savedMusicTime = Spawner.s.music.time;
 

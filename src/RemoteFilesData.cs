@@ -98,12 +98,12 @@ public class RemoteFilesData : MonoBehaviour
         {
             if (www.error == null && www.isDone)
             {
-                Dictionary<string, Item> tmp = CSVReader.GetConfig(www.text);
+                Dictionary<string, Item> songs = CSVReader.GetConfig(www.text);
                 // An empty or unparsable reply keeps the current list and leaves the cached file
                 // alone.
-                if (tmp.Count > 0)
+                if (songs.Count > 0)
                 {
-                    songList = tmp;
+                    songList = songs;
                     SaveFile(www.text, fileName);
                 }
             }
@@ -311,10 +311,10 @@ public class RemoteFilesData : MonoBehaviour
         // Only the config file is parsed here.
         if (fileName == configFileName)
         {
-            Dictionary<string, Item> tmp = CSVReader.GetConfig(data);
-            if (tmp.Count > 0)
+            Dictionary<string, Item> songs = CSVReader.GetConfig(data);
+            if (songs.Count > 0)
             {
-                songList = tmp;
+                songList = songs;
             }
         }
     }

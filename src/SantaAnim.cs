@@ -10,8 +10,8 @@ public class SantaAnim : MonoBehaviour {
     public RectTransform rect;
     int positionX = 350;
     int positionY = 500;
-    Vector2 endPositions;
-    Vector2 startPositions;
+    Vector2 endPosition;
+    Vector2 startPosition;
     int direction;
     float v0 = 40f;
     float a = -3.5f;
@@ -40,9 +40,9 @@ public class SantaAnim : MonoBehaviour {
         rect.transform.localRotation = tmp;
         // Range takes min then max, so these bounds are reversed; the start height still falls
         // between 125 and 250.
-        startPositions = new Vector2(positionX * direction, UnityEngine.Random.Range(positionY / 2f, positionY / 4f));
-        endPositions = new Vector2(positionX * direction * -1, 0);
-        rect.anchoredPosition = startPositions;
+        startPosition = new Vector2(positionX * direction, UnityEngine.Random.Range(positionY / 2f, positionY / 4f));
+        endPosition = new Vector2(positionX * direction * -1, 0);
+        rect.anchoredPosition = startPosition;
     }
 
 	// Update is called once per frame
@@ -58,7 +58,7 @@ public class SantaAnim : MonoBehaviour {
             return;
 
         // Once past the far edge it stops moving and waits out the 25 seconds.
-        if (rect.anchoredPosition.x > endPositions.x && direction == -1 || rect.anchoredPosition.x < endPositions.x && direction == 1)
+        if (rect.anchoredPosition.x > endPosition.x && direction == -1 || rect.anchoredPosition.x < endPosition.x && direction == 1)
         {
             return;
         }
@@ -67,7 +67,7 @@ public class SantaAnim : MonoBehaviour {
         Vector2 tmp = rect.anchoredPosition;
         // y = v0·t + a·t²/2 + start: with v0 40 and a -3.5 it peaks near t ≈ 11.4 s, about 229
         // above the start.
-        tmp.y = v0 * (currentTime) + 0.5f * a * (currentTime) * (currentTime) + startPositions.y;
+        tmp.y = v0 * (currentTime) + 0.5f * a * (currentTime) * (currentTime) + startPosition.y;
         rect.anchoredPosition = tmp;
     }
 }

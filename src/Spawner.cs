@@ -68,13 +68,13 @@ public class Spawner : MonoBehaviour, GameSubscriber {
 
 		// Most entries are the max distance, so far jumps dominate; OPEN songs cap it one unit
 		// lower.
-		float DISTANCE = RemoteVariables.Block_MaxDistance;
+		float distance = RemoteVariables.Block_MaxDistance;
 		if (song.type == SONGTYPE.OPEN.ToString ()) {
-			DISTANCE--;
+			distance--;
 		}
 			
-        xPositions = new float[] { 0, 1, 2, 3, DISTANCE -1, DISTANCE, DISTANCE, DISTANCE, DISTANCE, DISTANCE,
-            DISTANCE, DISTANCE, DISTANCE };
+        xPositions = new float[] { 0, 1, 2, 3, distance -1, distance, distance, distance, distance, distance,
+            distance, distance, distance };
 
 		// One beat in seconds: at 120 bmp this is 0.5, which is both the spawn interval and the z
 		// spacing unit.
@@ -118,7 +118,7 @@ public class Spawner : MonoBehaviour, GameSubscriber {
 
 		// Text platforms span both extreme lanes plus one platform width, so a centred text block
 		// covers every x position.
-		scaleTextSize.x = DISTANCE*2 + blockList[0].sq.transform.localScale.x;
+		scaleTextSize.x = distance*2 + blockList[0].sq.transform.localScale.x;
 	}
 
 	void Start(){
@@ -134,14 +134,14 @@ public class Spawner : MonoBehaviour, GameSubscriber {
 		spawnCount ++;
 		spawnPos.z = time * RemoteVariables.ForwardSpeed * spawnCount;
 
-		int spawnpos = Random.Range (0,xPositions.Length);
+		int xIndex = Random.Range (0,xPositions.Length);
 
 		// After a right-side platform, a positive pick is mirrored to the left three times in
 		// four, keeping the path zig-zagging.
-		if (prevPosX > 0 && xPositions [spawnpos] > 0 && Random.Range (0, 4) != 0) {
-			spawnPos.x = - xPositions [spawnpos];
+		if (prevPosX > 0 && xPositions [xIndex] > 0 && Random.Range (0, 4) != 0) {
+			spawnPos.x = - xPositions [xIndex];
 		} else {
-			spawnPos.x = xPositions [spawnpos];
+			spawnPos.x = xPositions [xIndex];
 		}
 
 		prevPosX = spawnPos.x;

@@ -154,7 +154,7 @@ public class ThemeList : MonoBehaviour
     int bttnDistance; //distance between the buttons
     int minButtonNum;
     float clickSpeed = 0.4f;
-    float previewAnchored = -1;
+    float previousAnchored = -1;
     bool allowScroll = true;
     float startDragAnchored;
     float startDragTime;
@@ -229,7 +229,7 @@ public class ThemeList : MonoBehaviour
                 LerpToBttn(minButtonNum * -bttnDistance); //Lerp to the levelpos
 
             // Scale and fade are updated only when the panel moved, or on the first frame (-1).
-            if (previewAnchored != panel.anchoredPosition.x || previewAnchored == -1)
+            if (previousAnchored != panel.anchoredPosition.x || previousAnchored == -1)
             {
                 SetAttributes(minButtonNum, distance[minButtonNum]);
                 if (minButtonNum > 0)
@@ -240,7 +240,7 @@ public class ThemeList : MonoBehaviour
                 {
                     SetAttributes(minButtonNum + 1, distance[minButtonNum + 1]);
                 }
-                previewAnchored = panel.anchoredPosition.x;
+                previousAnchored = panel.anchoredPosition.x;
             }
         }
     }
@@ -250,15 +250,15 @@ public class ThemeList : MonoBehaviour
         if (realDistance > 0)
         {
             GameObject btn = bttn[i].gameObject;
-            // diff2 is distance in card spacings. Example: half a spacing away gives scale 1 -
-            // 0.5/3 ≈ 0.83 and alpha 0.5.
-            float diff2 = diff / realDistance;
-            float diff3 = diff2 / 3;
+            // spacings is the distance in card spacings. Example: half a spacing away gives scale
+            // 1 - 0.5/3 ≈ 0.83 and alpha 0.5.
+            float spacings = diff / realDistance;
+            float shrink = spacings / 3;
             Vector3 v = new Vector3(1, 1, 1);
-            v.x = 1 - diff3;
+            v.x = 1 - shrink;
             v.y = v.x;
             btn.transform.localScale = v;
-            bttn[i].SetColor(1 - diff2);
+            bttn[i].SetColor(1 - spacings);
         }
         else
         {
