@@ -328,7 +328,7 @@ public class ThemeList : MonoBehaviour
             dragging = false;
             if (effect)
             {
-                MoveToBttn(minButtonNum * -bttnDistance, .4f);
+                MoveToBttn(minButtonNum * -bttnDistance, clickSpeed);
             }
 			else
 			{
