@@ -321,11 +321,11 @@ public class ThemeList : MonoBehaviour
     }
     public void SetSelectedItem(int num, bool effect = false)
     {
-        // Out-of-range steps at either end just end the drag and let the lerp snap back.
+        // Every call ends the drag; an out-of-range step at either end leaves the lerp to snap back.
+        dragging = false;
         if (num >= 0 && num < bttn.Count)
         {
             minButtonNum = num; //min button number
-            dragging = false;
             if (effect)
             {
                 MoveToBttn(minButtonNum * -bttnDistance, clickSpeed);
@@ -334,10 +334,6 @@ public class ThemeList : MonoBehaviour
 			{
 				MoveToBttn(minButtonNum * -bttnDistance, 0);
 			}
-        }
-        else
-        {
-            dragging = false;
         }
     }
     public void MapClicked(int num)
