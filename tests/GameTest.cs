@@ -74,7 +74,7 @@ public abstract class GameTest : IDisposable
     // From Home: the first song row, played in the selected theme's scene.
     protected static void PlayFirstSong()
     {
-        Do("click Canvas/Menu/Songs", "click Canvas/SongList/Scroll/Content/Opened(Clone)");
+        Do("click Canvas/Menu/Songs", "click " + Rows + "Opened(Clone)");
         Until(() => Engine.scene.StartsWith("Theme") && !SceneFader.instance.isAnimated);
     }
 
